@@ -1,0 +1,176 @@
+using UnityEngine;
+using SA.Common.Pattern;
+
+public class InAppPurchasesHandler : MonoBehaviour {
+
+	public static InAppPurchasesHandler _Instance = null;
+	static bool isAlReady = false;
+
+
+	public static InAppPurchasesHandler Instance{
+		get{
+			if (_Instance==null) {
+				_Instance = FindObjectOfType(typeof(InAppPurchasesHandler)) as InAppPurchasesHandler;
+			}
+			return _Instance;
+		}
+
+	}
+
+
+
+	void Awake(){
+		
+		if(!isAlReady){
+
+			if(_Instance==null){
+				_Instance = this;
+			}
+			DontDestroyOnLoad(this.gameObject);
+			isAlReady = true;
+		}else{
+			Destroy(this.gameObject);
+		}
+	}
+
+
+	// Use this for initialization
+	void Start () {
+		SetupInApps ();
+	}
+
+	void SetupInApps(){
+		AndroidInAppPurchaseManager.ActionProductPurchased += OnProductPurchased;
+		AndroidInAppPurchaseManager.ActionProductConsumed += OnProductConsumed;
+		AndroidInAppPurchaseManager.ActionBillingSetupFinished += OnBillingConnected;
+		AndroidInAppPurchaseManager.Client.Connect ();
+	}
+	void OnApplicationQuit(){
+		AndroidInAppPurchaseManager.ActionProductPurchased -= OnProductPurchased;
+		AndroidInAppPurchaseManager.ActionProductConsumed -= OnProductConsumed;
+	}
+
+	public string GetLocalPrice(string SKU){
+
+		return AndroidInAppPurchaseManager.Client.Inventory.GetProductDetails(SKU).LocalizedPrice;
+	}
+
+	static void OnBillingConnected(BillingResult result) {
+		AndroidInAppPurchaseManager.ActionBillingSetupFinished -= OnBillingConnected;
+
+		if(result.IsSuccess) {
+			//Store connection is Successful. Next we loading product and customer purchasing details
+			AndroidInAppPurchaseManager.Client.RetrieveProducDetails();
+			AndroidInAppPurchaseManager.ActionRetrieveProducsFinished += OnRetrieveProductsFinised;
+			Debug.Log("Connected");
+		}else {
+			Debug.Log("Connection failed");
+		}
+	}
+
+	static void OnRetrieveProductsFinised(BillingResult result) {
+		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= OnRetrieveProductsFinised;
+		if(result.IsSuccess) {
+			foreach(GoogleProductTemplate purchases in AndroidInAppPurchaseManager.Client.Inventory.Products){
+				if(AndroidInAppPurchaseManager.Client.Inventory.IsProductPurchased(purchases.SKU)){
+
+					switch(purchases.SKU)
+					{
+					case "remove_ads":
+						if(!PlayerPrefs.GetString("remove_ads").Equals("true")){
+							PlayerPrefs.SetString ("remove_ads", "true");
+							FindObjectOfType<MainUIController>().UpdateRefIfPurchased();
+						}
+						break;
+					case "unlock_all":
+						if(!PlayerPrefs.GetString("unlockedAll").Equals("true")){
+							PlayerPrefs.SetString("remove_ads","true");
+							WeaponsStoreController.Instance.UnlockAllWeapons ();
+							PlayerPrefs.SetString ("unlockedAll","true");
+							FindObjectOfType<MainUIController>().UpdateRefIfPurchased();
+						}
+						break;
+					}
+				}
+				Debug.Log(purchases.Title);
+				Debug.Log(purchases.OriginalJson);
+			}
+
+		}
+	}
+
+	static void OnProductPurchased(BillingResult result) {
+		if(result.IsSuccess) {
+			AndroidMessage.Create("Product Purchased", "Thank you for purchasing from us.Product has been successfully purchased");
+			OnProcessingPurchasedProduct(result.Purchase);
+		}
+	}
+
+	private static void OnProcessingPurchasedProduct(GooglePurchaseTemplate purchase)
+	{
+		
+		switch(purchase.SKU)
+		{
+		case "remove_ads":
+			Debug.Log ("Remove Ads");
+			PlayerPrefs.SetString ("remove_ads", "true");
+			FindObjectOfType<MainUIController>().UpdateRefIfPurchased();
+			break;
+		case "cp_1":
+			
+			StoreManager.Instance.addCoins (StoreManager.Instance.CashPacks[0]);
+			FindObjectOfType<MainUIController>().updateTotalCoinsText();
+			FindObjectOfType<CashPackUI>().UpdateCash();
+			break;
+		case "cp_2":
+			
+			StoreManager.Instance.addCoins (StoreManager.Instance.CashPacks[1]);
+			FindObjectOfType<MainUIController>().updateTotalCoinsText();
+			FindObjectOfType<CashPackUI>().UpdateCash();
+			break;
+		case "cp_3":
+			
+			StoreManager.Instance.addCoins (StoreManager.Instance.CashPacks[2]);
+			FindObjectOfType<MainUIController>().updateTotalCoinsText();
+			FindObjectOfType<CashPackUI>().UpdateCash();
+				break;
+		case "unlock_all":
+			PlayerPrefs.SetString("remove_ads","true");
+			WeaponsStoreController.Instance.UnlockAllWeapons ();
+			PlayerPrefs.SetString ("unlockedAll","true");
+			FindObjectOfType<MainUIController>().UpdateRefIfPurchased();
+			Debug.Log ("UnlockedAll");
+			break;
+		}
+
+		Singleton<AndroidGoogleAnalytics>.Instance.SendEvent("InApp"+purchase.SKU, "Purchased", "item Purchased");
+		SA.AndroidNative.Firebase.Analytics.LogEvent("InApp_Purchased_"+purchase.SKU, null);
+	}
+
+	private static void OnProcessingConsumeProduct(GooglePurchaseTemplate purchase)
+	{
+		switch(purchase.SKU)
+		{
+		case "testing":
+			break;
+		}
+	}
+
+	static void OnProductConsumed(BillingResult result) {
+		if(result.IsSuccess) {
+			OnProcessingConsumeProduct(result.Purchase);
+		} else {
+			AndroidMessage.Create("Product Cousume Failed", result.Response.ToString() + " " + result.Message );
+		}
+		Debug.Log ("Cousume Responce: " + result.Response.ToString() + " " + result.Message);
+	}
+
+	public void PurchaseProduct(string SKU){	
+		AndroidInAppPurchaseManager.Client.Purchase(SKU);
+	}
+
+	public static void InApp_Consume(string SKU){
+		AndroidInAppPurchaseManager.Client.Consume (SKU);
+	}
+
+}
