@@ -152,12 +152,14 @@ public class Enemy_Animation : MonoBehaviour {
 			}
 
 			myAnimator.SetFloat(forwardsMoveHash, animationControl);
+			myAnimator.SetFloat(sidewaysMoveHash, animControl);
 		}
 	}
 
 	//Called for the running state
 	void SetAnimationToRun()
 	{
+		StartSprinting();
 	}
 
 	//Set the animation for when the character should remain idle
@@ -166,6 +168,7 @@ public class Enemy_Animation : MonoBehaviour {
 		//Set the animator values to 0
 		myAnimator.SetFloat(forwardsMoveHash, 0);
 		myAnimator.SetFloat(sidewaysMoveHash, 0);
+		StopSprinting();
 	}
 
 	//Set the animation state to the default value
@@ -199,6 +202,7 @@ public class Enemy_Animation : MonoBehaviour {
 
 	//Called when the enemy attacks
 	void SetAnimationToAttack(){
+		myAnimator.SetTrigger (meleeHash);
 	}
 
 	//Called when the enemy has been struck
@@ -207,6 +211,7 @@ public class Enemy_Animation : MonoBehaviour {
 
 	//Called on death
 	void DisableAnimator(){
+		myAnimator.enabled = false;
 	}
 
 	void HitAnimation(string hit){

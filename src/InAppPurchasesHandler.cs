@@ -141,6 +141,21 @@ public class InAppPurchasesHandler : MonoBehaviour {
 			FindObjectOfType<MainUIController>().UpdateRefIfPurchased();
 			Debug.Log ("UnlockedAll");
 			break;
+		case "gun_1":
+			FindObjectOfType<WeaponUIController>().UpdateWeaponStatusAfterInApp("Pistol M1911");
+			break;
+		case "gun_2":
+			FindObjectOfType<WeaponUIController>().UpdateWeaponStatusAfterInApp("Rifle M4");
+			break;
+		case "gun_3":
+			FindObjectOfType<WeaponUIController>().UpdateWeaponStatusAfterInApp("Rifle AK47");
+			break;
+		case "gun_4":
+			FindObjectOfType<WeaponUIController>().UpdateWeaponStatusAfterInApp("SHOTGUN");
+			break;
+		case "gun_5":
+			FindObjectOfType<WeaponUIController>().UpdateWeaponStatusAfterInApp("Rifle MP5");
+			break;
 		}
 
 		Singleton<AndroidGoogleAnalytics>.Instance.SendEvent("InApp"+purchase.SKU, "Purchased", "item Purchased");
