@@ -237,7 +237,7 @@ namespace UnityEngine
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
     }
 
-    // Kept in memory for the life of the process, as on a device between launches.
+    // Kept in memory, for the life of the process.
     public static class PlayerPrefs
     {
         public static int GetInt(string key, int defaultValue = 0) { return Engine.prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
