@@ -32,16 +32,16 @@ public class InGameTutorial : MonoBehaviour {
 		yield return new WaitForSeconds ( delay );
 			DisableAll ();
 			if (!PlayerPrefs.HasKey ("TutorialPanel_" + PanelName)) {
-				PlayerPrefs.SetString ("TutorialPanel_" + PanelName, "true");
-			
 				foreach (GameObject go in TutorialPanels) {
 					if (go.name.Equals (PanelName)) {
 						if (PanelName.Equals ("Grenade")) {
 							if (StoreManager.Instance.GetGrenadeCount () > 0) {
+								PlayerPrefs.SetString ("TutorialPanel_" + PanelName, "true");
 								PanelRoot.SetActive (true);
 								go.SetActive (true);
 							}
 						} else {
+							PlayerPrefs.SetString ("TutorialPanel_" + PanelName, "true");
 							PanelRoot.SetActive (true);
 							go.SetActive (true);
 							Time.timeScale = 0;

@@ -106,7 +106,7 @@ public class StoreManager : MonoBehaviour
     {
         int initialGrenade = PlayerPrefs.GetInt("InitialGrenade");
 
-        if (initialGrenade > 0) {
+        if (initialGrenade >= quantity) {
             PlayerPrefs.SetInt("InitialGrenade", initialGrenade - quantity);
         } else {
 			PlayerPrefs.SetInt("InitialGrenade", 0);

@@ -222,7 +222,7 @@ public class WeaponsStoreController : MonoBehaviour
     public void consumeGrenade(int quantity =1)
     {
         int GrenadePurchased = PlayerPrefs.GetInt("InitialGrenade");
-        if (GrenadePurchased > 0)
+        if (GrenadePurchased >= quantity)
         {
             PlayerPrefs.SetInt("InitialGrenade", GrenadePurchased - quantity);
         }
