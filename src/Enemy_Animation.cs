@@ -125,34 +125,34 @@ public class Enemy_Animation : MonoBehaviour {
 		if (myAnimator != null) {//Check whether there is an animator attached to the NPC
 			myAnimator.SetBool(crouchingHash, false);
 
-			//Variable used to validate whether the desired animations are being used
-			float animationControl = 0;
-			float animControl = 0;
+			//Values for the animator's Forwards and Horizontal parameters
+			float forwardSpeed = 0;
+			float turn = 0;
 
 			if (sMove)
 			{
 				// The forward speed is the spline speed only while the tween exists and is
 				// playing, otherwise 0, so a paused or finished path shows no walking.
-				animationControl = sMove.tween == null || !sMove.tween.IsPlaying() ? 0 : sMove.speed;
+				forwardSpeed = sMove.tween == null || !sMove.tween.IsPlaying() ? 0 : sMove.speed;
 				// Change in yaw since the previous walk call, scaled by 10; for example, turning
 				// from 90 to 92 degrees gives 20.
-				animControl = (transform.eulerAngles.y - lastRotY) * 10;
+				turn = (transform.eulerAngles.y - lastRotY) * 10;
 				// Stored so the next call measures the turn made since this one.
 				lastRotY = transform.eulerAngles.y;
 			}
 			else
 			{
-				animationControl = nAgent.velocity.magnitude;
+				forwardSpeed = nAgent.velocity.magnitude;
 				// Turns the agent's desired velocity into this enemy's local space, so x is
 				// sideways and z is forwards.
 				Vector3 dir = Quaternion.Inverse(transform.rotation) * nAgent.desiredVelocity;
 				// Angle in degrees of the desired heading from straight ahead, between -180 and
 				// 180; for example, a local direction of (1, 0, 1) gives 45.
-				animControl = (Mathf.Atan2(dir.x, dir.z) * 180.0f) / 3.14159f;
+				turn = Mathf.Atan2(dir.x, dir.z) * Mathf.Rad2Deg;
 			}
 
-			myAnimator.SetFloat(forwardsMoveHash, animationControl);
-			myAnimator.SetFloat(sidewaysMoveHash, animControl);
+			myAnimator.SetFloat(forwardsMoveHash, forwardSpeed);
+			myAnimator.SetFloat(sidewaysMoveHash, turn);
 		}
 	}
 
