@@ -9,7 +9,7 @@ public class BaseUI : MonoBehaviour
 
     public void SetCustomPopUp(string Title, string Msg, string buttonText, string Action)
     {
-        GameObject ConfirmationBox = Instantiate(PopUp) as GameObject;
+        GameObject ConfirmationBox = Instantiate(PopUp);
         ConfirmationBox.transform.SetParent(transform, false);
         ConfirmationBox.GetComponent<GenericPopUp>().SetPopUp(Title, Msg, buttonText, Action, true);
     }

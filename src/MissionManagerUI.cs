@@ -70,22 +70,21 @@ public class MissionManagerUI : MonoBehaviour {
 
         if (Mission.Equals("Survival Mission"))
         {
-            // Survival values are seconds. timer holds whole minutes and minuite the remainder:
+            // Survival values are seconds, shown as whole minutes and the remaining seconds:
             // 125 → "2:05 MIN ", 600 → "10:00 MIN ".
-            float obj = (int)MissionManager.Instance.ObjectiveTimerOrTotalKill(Mission, selectedLevel);
-            float timer = Mathf.Floor(obj / 60); //minuite
-            float minuite = obj % 60; //seconds
+            float obj = MissionManager.Instance.ObjectiveTimerOrTotalKill(Mission, selectedLevel);
+            float minutes = Mathf.Floor(obj / 60);
+            float seconds = obj % 60;
 
-            string time = string.Empty;
-            time = timer + "";
+            string time = minutes + "";
 
-            if (minuite < 10)
+            if (seconds < 10)
             {
-                time = time + ":0" + minuite + " MIN ";
+                time = time + ":0" + seconds + " MIN ";
             }
             else
             {
-                time = time + ":" + minuite + " MIN ";
+                time = time + ":" + seconds + " MIN ";
             }
             ObjectiveString = "SURVIVE " + time + MissionManager.Instance.GetCurrentObjective(MissionName, selectedLevel);
 
@@ -118,20 +117,20 @@ public class MissionManagerUI : MonoBehaviour {
 
     void RateUsPop()
     {
-        GameObject ConfirmationBox = Instantiate(ref_MainUIController.PopUp) as GameObject;
+        GameObject ConfirmationBox = Instantiate(ref_MainUIController.PopUp);
         ConfirmationBox.transform.SetParent(ref_MainUIController.transform, false);
         ConfirmationBox.GetComponent<GenericPopUp>().SetPopUp("RATE US", "IF YOU LIKE OUR GAME PLEASE RATE US 5 STAR THANKS...", "RATE US", "RATEUS",true);
     }
 
     void UnlockAll()
     {
-        GameObject ConfirmationBox = Instantiate(ref_MainUIController.PopUp) as GameObject;
+        GameObject ConfirmationBox = Instantiate(ref_MainUIController.PopUp);
         ConfirmationBox.transform.SetParent(ref_MainUIController.transform, false);
         ConfirmationBox.GetComponent<GenericPopUp>().SetPopUp("Unlock All", "Pay " + InAppPurchasesHandler.Instance.GetLocalPrice("unlock_all") + " to unlock all the weapons and remove ads for life time!", "UNLOCK ALL", "unlock_all",true);
     }
     void RemoveAdsPop()
     {
-        GameObject ConfirmationBox = Instantiate(ref_MainUIController.PopUp) as GameObject;
+        GameObject ConfirmationBox = Instantiate(ref_MainUIController.PopUp);
         ConfirmationBox.transform.SetParent(ref_MainUIController.transform, false);
         ConfirmationBox.GetComponent<GenericPopUp>().SetPopUp("Remove Ads", "Pay: "+InAppPurchasesHandler.Instance.GetLocalPrice("remove_ads")+" to remove ads permanently!", "REMOVE ADS","RemoveAds",true);
     }

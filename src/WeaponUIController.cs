@@ -262,7 +262,7 @@ public class WeaponUIController : MonoBehaviour
     }
     void NotEnoughCoinsPopUp()
     {
-        GameObject ConfirmationBox = Instantiate(GenericPopUp) as GameObject;
+        GameObject ConfirmationBox = Instantiate(GenericPopUp);
         ConfirmationBox.transform.SetParent(Canvas.transform, false);
         // The "FreeCash" action makes GenericPopUp call MainUIController.ShowVideoIFAvailble.
         ConfirmationBox.GetComponent<GenericPopUp>().SetPopUp("NOT ENOUGH CASH", "WATCH VIDEO TO GET 200 FREE CASH", "WATCH VIDEO", "FreeCash",true);
