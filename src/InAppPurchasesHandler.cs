@@ -71,10 +71,10 @@ public class InAppPurchasesHandler : MonoBehaviour {
 	static void OnRetrieveProductsFinised(BillingResult result) {
 		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= OnRetrieveProductsFinised;
 		if(result.IsSuccess) {
-			foreach(GoogleProductTemplate purchases in AndroidInAppPurchaseManager.Client.Inventory.Products){
-				if(AndroidInAppPurchaseManager.Client.Inventory.IsProductPurchased(purchases.SKU)){
+			foreach(GoogleProductTemplate product in AndroidInAppPurchaseManager.Client.Inventory.Products){
+				if(AndroidInAppPurchaseManager.Client.Inventory.IsProductPurchased(product.SKU)){
 
-					switch(purchases.SKU)
+					switch(product.SKU)
 					{
 					case "remove_ads":
 						if(!PlayerPrefs.GetString("remove_ads").Equals("true")){
@@ -92,8 +92,8 @@ public class InAppPurchasesHandler : MonoBehaviour {
 						break;
 					}
 				}
-				Debug.Log(purchases.Title);
-				Debug.Log(purchases.OriginalJson);
+				Debug.Log(product.Title);
+				Debug.Log(product.OriginalJson);
 			}
 
 		}

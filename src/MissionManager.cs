@@ -223,14 +223,11 @@ public class MissionManager : MonoBehaviour
     /// </summary>
     public bool CheckToSeeIfAnyLevelOneCleared()
     {
-        int totalLevel = 0;
-
-
         foreach (Mission _Mission in TotalMissions)
         {
-            totalLevel = GetunLockedLevels(_Mission.MissionName);
+            int unlockedLevel = GetunLockedLevels(_Mission.MissionName);
 
-            if (totalLevel >=1)
+            if (unlockedLevel >=1)
                 return true;
         }
 

@@ -79,8 +79,8 @@ public class StoreManager : MonoBehaviour
     //Medikit
     public void GiveMediKit(int quantity)
     {
-        int curr_ammo = PlayerPrefs.GetInt("mediKitPack");
-        PlayerPrefs.SetInt("mediKitPack", curr_ammo + quantity);
+        int currentMediKits = PlayerPrefs.GetInt("mediKitPack");
+        PlayerPrefs.SetInt("mediKitPack", currentMediKits + quantity);
     }
 
     public int GetMediKit()
@@ -136,11 +136,11 @@ public class StoreManager : MonoBehaviour
 
     public void consumeMediKit(int quantity)
     {
-        int currentCoins = PlayerPrefs.GetInt("mediKitPack");
-        if (currentCoins < 0)
-            currentCoins = 0;
+        int currentMediKits = PlayerPrefs.GetInt("mediKitPack");
+        if (currentMediKits < 0)
+            currentMediKits = 0;
 
-        PlayerPrefs.SetInt("mediKitPack", currentCoins - quantity);
+        PlayerPrefs.SetInt("mediKitPack", currentMediKits - quantity);
     }
 
 }

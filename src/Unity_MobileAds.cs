@@ -80,8 +80,6 @@ public class Unity_MobileAds : MonoBehaviour {
 		{
 		case ShowResult.Finished:
 			Debug.Log ("The ad was successfully shown.");
-			// YOUR CODE TO REWARD THE GAMER
-			// Give coins etc.
 			UltimatePluginManager.Instance.OnVideoComplete(rewardType);
 			break;
 		case ShowResult.Skipped:

@@ -169,11 +169,6 @@ public class WeaponUIController : MonoBehaviour
         // this check.
         string WeaponState = WeaponsStoreController.Instance.GetWeaponStatus(WeaponName);
 
-        
-
-        
-        string CurrentEquiped = WeaponsStoreController.Instance.GetEquipedWeapon();
-
         if (WeaponState.Equals("Purchase"))
         {
             WeaponPurchaseButton.gameObject.SetActive(false);       
